@@ -12,7 +12,7 @@ namespace SoliterPack
         /// Two UP events on this card closer together than this many seconds count as a double tap
         /// instead of a pick.
         /// </summary>
-        private const float doubleClickTime = 0.3f;
+        public const float doubleClickTime = 0.3f;
 
         public delegate void AnimationEventHandler(IEnumerator animation);
         
