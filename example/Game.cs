@@ -16,6 +16,7 @@ namespace Example
     {
         // Self-destroying effects are not waited for.
         static readonly Type[] effects = { typeof(HintEffect), typeof(DestroyOnTime), typeof(EmitScript) };
+        static readonly System.Globalization.CultureInfo Invariant = System.Globalization.CultureInfo.InvariantCulture;
 
         public void Start()
         {
@@ -221,6 +222,14 @@ namespace Example
             }
             s.Append("\n");
             RectTransform drawer = root.Find("drawer").GetComponent<RectTransform>();
+            s.Append("layout: ").Append(Screen.width).Append("x").Append(Screen.height)
+                .Append(", background camera ").Append(root.Find("backgroundCamera").GetComponent<Camera>().orthographicSize.ToString("0.00", Invariant))
+                .Append(", drawer buttons from ").Append(drawer.Find("buttons").GetComponent<RectTransform>().anchorMin.y.ToString("0.00", Invariant));
+            if (Camera.main != null)
+            {
+                s.Append(", table camera ").Append(Camera.main.orthographicSize.ToString("0.00", Invariant));
+            }
+            s.Append("\n");
             if (drawer.anchoredPosition.x >= 0)
             {
                 s.Append("drawer:");
@@ -256,7 +265,9 @@ namespace Example
                 s.Append("  deck: ").Append(game.deck.cards.Count).Append(" cards").Append(Hint(game.deck.transform)).Append("\n");
                 foreach (CardSpot spot in game.spots)
                 {
-                    s.Append("  ").Append(spot.name).Append(":");
+                    Vector3 p = spot.transform.position;
+                    s.Append("  ").Append(spot.name).Append(" (").Append(p.x.ToString("0.00", Invariant)).Append(", ")
+                        .Append(p.y.ToString("0.00", Invariant)).Append("):");
                     foreach (Card card in spot.cards)
                     {
                         s.Append(" ").Append(card.faceUp ? card.name : "##");

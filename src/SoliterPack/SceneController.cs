@@ -496,6 +496,14 @@ namespace SoliterPack
 			{
 				uiController.OpenState(UIController.State.Games);
 			}
+
+			// A promo due from the launch's interstitial opens over the games list, not over the
+			// login prompt.
+			if(AdController.promoDue && uiController.currentState == UIController.State.Games)
+			{
+				AdController.promoDue = false;
+				uiController.OpenState(UIController.State.Promo);
+			}
 		}
 
 		private void GameButtonHandler(string gameId)
