@@ -173,20 +173,22 @@ namespace SoliterPack
 				canceledMove.AddMove(m);
 				if (m.type == MoveDescriptor.Type.StartPack)
 				{
-					Stack<MoveDescriptor> animatedCards = new Stack<MoveDescriptor>();
+					// Descriptors come oldest first here, so a queue redoes the pack in its
+					// recorded order.
+					Queue<MoveDescriptor> animatedCards = new Queue<MoveDescriptor>();
 					
 					m = gameMove.moves.Pop();
 					canceledMove.AddMove(m);
 					while (m.type != MoveDescriptor.Type.EndPack)
 					{
-						animatedCards.Push(m);
+						animatedCards.Enqueue(m);
 						m = gameMove.moves.Pop();
 						canceledMove.AddMove(m);
 					}
 					canceledMove.AddMove(m);
 					while(animatedCards.Count > 0)
 					{
-						RedoMove(animatedCards.Pop());
+						RedoMove(animatedCards.Dequeue());
 					}
 				}
 				else
