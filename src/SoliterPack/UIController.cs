@@ -373,6 +373,8 @@ namespace SoliterPack{
 			// refresh here can raise SettingsToggleChangedEvent through the listeners added in
 			// Awake.
 			toggle.isOn = GlobalStat.sound;
+			toggle = settings.FindChild("values/music").GetComponent<Toggle>();
+			toggle.isOn = GlobalStat.music;
 			toggle = settings.FindChild("values/autoComplete").GetComponent<Toggle>();
 			toggle.GetComponent<Toggle>().isOn = GlobalStat.autoComplete;
 		}

@@ -87,7 +87,7 @@ namespace UnityEngine
         public void Stop()
         {
             isPlaying = false;
-            StandIns.Report.Say("music: stops");
+            StandIns.Report.Say("music: stops " + (clip ? clip.name : "nothing"));
         }
     }
 
