@@ -304,11 +304,6 @@ namespace StandIns
             roots.Remove(go);
         }
 
-        public static List<GameObject> Roots()
-        {
-            return new List<GameObject>(roots);
-        }
-
         internal static List<GameObject> AllObjects()
         {
             List<GameObject> result = new List<GameObject>();

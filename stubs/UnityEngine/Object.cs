@@ -232,24 +232,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>() where T : class
-        {
-            T own = GetComponent<T>();
-            if (own != null)
-            {
-                return own;
-            }
-            foreach (Transform child in ownTransform)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
         // By name, or by a path from a root such as "ui/drawer"; active objects only.
         public static GameObject Find(string name)
         {
@@ -347,11 +329,6 @@ namespace UnityEngine
                 c.done = true;
             }
             coroutines.Clear();
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 

@@ -238,16 +238,6 @@ namespace UnityEngine
             return Values().TryGetValue(key, out s) ? s : defaultValue;
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values().ContainsKey(key);
-        }
-
-        public static void DeleteAll()
-        {
-            Values().Clear();
-        }
-
         public static void Save()
         {
             List<string> lines = new List<string>();
@@ -266,11 +256,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             StandIns.Report.Say("log: " + message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            StandIns.Report.Say("warning: " + message);
         }
 
         public static void LogError(object message)

@@ -81,16 +81,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         // A name, or a '/' path of names below this transform.
         public Transform Find(string path)
         {
@@ -136,7 +126,6 @@ namespace UnityEngine
         public Vector2 sizeDelta;
         public Vector2 anchoredPosition;
         public Vector2 anchorMin;
-        public Vector2 anchorMax = Vector2.one;
 
         public Rect rect
         {

@@ -50,10 +50,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y) : this(x, y, 0)
-        {
-        }
-
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 
@@ -67,11 +63,6 @@ namespace UnityEngine
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
         public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            return (a - b).magnitude;
-        }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -135,11 +126,6 @@ namespace UnityEngine
             return qy * qx * qz;
         }
 
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            return Euler(new Vector3(x, y, z));
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -181,7 +167,6 @@ namespace UnityEngine
 
         public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color white { get { return new Color(1, 1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0, 1); } }
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -243,24 +228,13 @@ namespace UnityEngine
             this.size = size;
         }
 
-        public Vector3 extents { get { return size * 0.5f; } }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 e = extents;
-            return Math.Abs(point.x - center.x) <= e.x && Math.Abs(point.y - center.y) <= e.y;
-        }
     }
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-        public static float Abs(float f) { return Math.Abs(f); }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Min(float a, float b) { return a < b ? a : b; }
@@ -274,11 +248,6 @@ namespace UnityEngine
         public static float Clamp01(float value)
         {
             return Clamp(value, 0f, 1f);
-        }
-
-        public static float Lerp(float a, float b, float t)
-        {
-            return a + (b - a) * Clamp01(t);
         }
     }
 
@@ -295,11 +264,6 @@ namespace UnityEngine
         public static float Range(float min, float max)
         {
             return min + (float)random.NextDouble() * (max - min);
-        }
-
-        public static float value
-        {
-            get { return (float)random.NextDouble(); }
         }
     }
 }
