@@ -23,14 +23,7 @@ namespace Tests
         // Lays the cards named (e.g. "SQ", "#SQ" face down) on the spot or the deck, in order.
         public static void Lay(GameController game, string spotName, params string[] names)
         {
-            CardPack target = spotName == "deck" ? game.deck : null;
-            foreach (CardSpot spot in game.spots)
-            {
-                if (spot.name == spotName)
-                {
-                    target = spot;
-                }
-            }
+            CardPack target = spotName == "deck" ? (CardPack)game.deck : Spot(game, spotName);
             Assert.NotNull(target);
             foreach (string name in names)
             {
@@ -84,8 +77,20 @@ namespace Tests
             from.DealCard(card, target, false, AnimationDescriptor.AnimationTag.Simultaneous);
         }
 
+        public static CardSpot Spot(GameController game, string name)
+        {
+            foreach (CardSpot spot in game.spots)
+            {
+                if (spot.name == name)
+                {
+                    return spot;
+                }
+            }
+            return null;
+        }
+
         // The deck is searched first, so a name shared by several cards (Spider) takes a free one.
-        static Card Find(GameController game, string name)
+        public static Card Find(GameController game, string name)
         {
             List<CardPack> packs = new List<CardPack>();
             packs.Add(game.deck);

@@ -25,61 +25,25 @@ namespace Tests
 
         static CardSpot Spot(string name)
         {
-            foreach (CardSpot spot in GameController.instance.spots)
-            {
-                if (spot.name == name)
-                {
-                    return spot;
-                }
-            }
-            return null;
+            return Table.Spot(GameController.instance, name);
         }
 
-        // The deck first, so a game with several copies takes a card not yet laid out.
         static Card Find(string name)
         {
-            List<CardPack> packs = new List<CardPack>();
-            packs.Add(GameController.instance.deck);
-            packs.AddRange(GameController.instance.spots);
-            foreach (CardPack pack in packs)
-            {
-                foreach (Card card in pack.cards)
-                {
-                    if (card.name == name)
-                    {
-                        return card;
-                    }
-                }
-            }
-            return null;
+            return Table.Find(GameController.instance, name);
         }
 
-        // Lays the named cards on the spot one after another through the game's own deal.
-        static Card Put(string spotName, bool faceUp, params string[] names)
+        static void Put(string spotName, bool faceUp, params string[] names)
         {
-            Card card = null;
             foreach (string name in names)
             {
-                card = Find(name);
-                if (card.faceUp != faceUp)
-                {
-                    card.Turn(false, AnimationDescriptor.AnimationTag.Simultaneous);
-                }
-                CardPack from = card.cardSpot != null ? (CardPack)card.cardSpot : GameController.instance.deck;
-                from.DealCard(card, Spot(spotName), false, AnimationDescriptor.AnimationTag.Simultaneous);
+                Table.Lay(GameController.instance, spotName, (faceUp ? "" : "#") + name);
             }
-            GameController.instance.Animate();
-            return card;
         }
 
-        // Empties the spot back into the deck.
         static void Clear(string spotName)
         {
-            CardSpot spot = Spot(spotName);
-            while (spot.cards.Count > 0)
-            {
-                spot.DealCard(spot.PeekTopCard(), GameController.instance.deck, false, AnimationDescriptor.AnimationTag.Simultaneous);
-            }
+            Table.Clear(GameController.instance, spotName);
         }
 
         static bool Takes(string spotName, int index)

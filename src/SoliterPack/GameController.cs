@@ -102,6 +102,7 @@ namespace SoliterPack
 			}
 		}
 
+		// Laying the table out for the orientation also spaces and animates the deal.
 		void Start()
 		{
 			StartDeal();
@@ -188,8 +189,6 @@ namespace SoliterPack
 				uiController.OpenDefault();
 			}
 			AudioManager.PlaySound("1_new_deal");
-			CheckCardSpacing();
-			Animate();
 		}
 
 		private int DrawCount()

@@ -159,7 +159,9 @@ namespace StandIns
             Time.frameCount++;
             Input.BeginFrame();
 
-            foreach (MonoBehaviour mb in Behaviours())
+            // Behaviours made during this frame start on the next one, so one list serves it.
+            List<MonoBehaviour> behaviours = Behaviours();
+            foreach (MonoBehaviour mb in behaviours)
             {
                 if (mb.live && !mb.started && !mb.destroyed)
                 {
@@ -167,14 +169,14 @@ namespace StandIns
                     Call(mb, "Start");
                 }
             }
-            foreach (MonoBehaviour mb in Behaviours())
+            foreach (MonoBehaviour mb in behaviours)
             {
                 if (mb.live && mb.started && !mb.destroyed)
                 {
                     Call(mb, "Update");
                 }
             }
-            foreach (MonoBehaviour mb in Behaviours())
+            foreach (MonoBehaviour mb in behaviours)
             {
                 if (!mb.gameObject.activeInHierarchy || mb.destroyed)
                 {
@@ -198,7 +200,7 @@ namespace StandIns
                 }
                 mb.coroutines.RemoveAll(IsDone);
             }
-            foreach (MonoBehaviour mb in Behaviours())
+            foreach (MonoBehaviour mb in behaviours)
             {
                 if (mb.live && !mb.destroyed)
                 {
