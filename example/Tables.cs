@@ -158,6 +158,7 @@ namespace Example
                 cell.canLayCards = true;
                 cell.topCardFaceUp = true;
                 cell.maxCards = 1;
+                cell.layOnlyOne = true;
                 cell.cardCondition = CardSpot.CardCondition.AnyCard;
             }
             Foundations(controller, 0.65f, 1.3f, 7.2f, 0f);

@@ -141,6 +141,8 @@ namespace Tests
             play.Do("tap C2", "tap cell1", "tap C2", "tap cell3");
             Assert.Equal("HK", Table.Of(play, "cell1"));
             Assert.Equal("C2", Table.Of(play, "cell3"));
+            play.Do("tap H8", "tap cell4");
+            Assert.Equal("", Table.Of(play, "cell4"));
             // One free cell; the empty column is the target, so it does not count: two cards.
             play.Do("tap S9", "tap column8");
             Assert.Equal("", Table.Of(play, "column8"));

@@ -155,6 +155,10 @@ namespace Tests
             Assert.Contains("screen: Victory", screen);
             Assert.Contains("sound: sounds/10_victory", said);
             Assert.Equal("1", play.Saved("winsWOUndo"));
+            // A game chosen after the win opens at once and keeps the streak.
+            play.Do("press victoryCard/otherGame", "press games/cards/freecell");
+            Assert.Contains("table (freecell", play.Show());
+            Assert.Equal("1", play.Saved("winsInARow"));
         }
 
         [Fact]
@@ -273,6 +277,10 @@ namespace Tests
             Assert.Equal("HA", Table.Of(play, "foundation1"));
             Assert.Equal("H0 S9", Table.Of(play, "column3"));
             Assert.Equal("D9", Table.Of(play, "column4"));
+            // The card sent home is laid there, not held; home, a double tap leaves it.
+            Assert.DoesNotContain("2_hold_card", play.Do("wait 1", "tap column1"));
+            play.Do("tap HA", "tap HA");
+            Assert.Equal("HA", Table.Of(play, "foundation1"));
         }
 
         [Fact]
@@ -281,6 +289,10 @@ namespace Tests
             Play play = Play.Deal("klondike_1", 42);
             Assert.Contains("sound: sounds/8_hint", play.Do("press topbar/hint"));
             Assert.Equal("## ## S9(hint)", Table.Of(play, "column3"));
+            // A lone ace can still go home.
+            play = Play.Deal("klondike_1", 1);
+            play.Do("tap HA", "tap HA", "tap H5", "tap S6", "wait 3", "press topbar/hint");
+            Assert.Equal("CA(hint)", Table.Of(play, "column1"));
         }
 
         [Fact]
@@ -318,6 +330,9 @@ namespace Tests
             Assert.Equal(clock, Clock(play));
             play.Do("press emptyPress", "wait 3");
             Assert.NotEqual(clock, Clock(play));
+            clock = Clock(play);
+            play.Do("press topbar/menu", "press drawer/buttons/stat", "press topbar/menu", "press emptyPress", "wait 3", "press screenBack");
+            Assert.Equal(clock, Clock(play));
         }
 
         [Fact]
@@ -341,6 +356,18 @@ namespace Tests
             Assert.Contains("screen: Default", play.Show());
             Assert.Contains("deck: 24 cards", play.Show());
             Assert.Equal("2", play.Saved("klondike_1_gamesQuantity"));
+
+            // A draw of three shows only every third card and the last: S5 never comes on top.
+            play = Table.Cleared("klondike_3");
+            game = GameController.instance;
+            Table.Lay(game, "deck", "#H9", "#H7", "#H5", "#S5");
+            Table.Bury(game, "column1", 4);
+            for (int i = 0; i < 7; i++)
+            {
+                Table.Lay(game, "column" + (i + 1), tops[i]);
+            }
+            Table.Ready(play);
+            Assert.Contains("sound: sounds/11_loss", play.Do("tap deck"));
         }
 
         [Fact]
@@ -359,6 +386,9 @@ namespace Tests
             Assert.Equal("0", play.Saved("winsWOUndo"));
             Assert.Equal("50", play.Saved("klondike_1_bestScore"));
             Assert.True(float.Parse(play.Saved("klondike_1_bestTime"), System.Globalization.CultureInfo.InvariantCulture) > 0);
+            Assert.Contains("victoryCard/otherGame/title: ANOTHER SOLITAIRE", screen);
+            play.Do("press topbar/undo", "press topbar/redo");
+            Assert.EndsWith("CQ CK", Table.Of(play, "foundation4"));
             Assert.Contains("share: I scored 50 in Klondike draw # 3.", play.Do("press victoryCard/share"));
             play.Do("press victoryCard/otherGame");
             Assert.Contains("screen: Games", play.Show());

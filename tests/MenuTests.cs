@@ -83,10 +83,12 @@ namespace Tests
             Assert.Equal("4", play.Saved("launchTime"));
             Has(play.Show(), "screen: Games");
 
-            play = new Play("launchTime=4\nmusic=0\nsound=0\n");
+            play = new Play("launchTime=4\nmusic=0\nsound=0\nskin=bicycle\n");
             Has(Reported(), "ad: interstitial");
             Lacks(Reported(), "music: plays", "sound: ");
             Assert.Equal("5", play.Saved("launchTime"));
+            play.Do("press confirmationCard/cancel", "press games/cards/klondike_1");
+            Dressed(UnityEngine.Object.FindObjectsOfType<Card>()[0], "bicycle");
         }
 
         [Fact]
@@ -156,6 +158,7 @@ namespace Tests
             play.Do("press cardsPreview/accept");
             Has(play.Show(), "screen: Skins");
             Dressed(card, "russian");
+            Assert.Equal("russian", play.Saved("skin"));
 
             play.Do("press skins/cards/default", "press cardsPreview/cancel");
             Dressed(card, "russian");
@@ -256,6 +259,12 @@ namespace Tests
             play = new Play("launchTime=4\ntimesShownAd=3\n" + RecentLogin());
             Assert.Equal("4", play.Saved("timesShownAd"));
             Has(play.Show(), "screen: Games");
+
+            // A promo due at a launch that asks to sign in opens once the prompt is closed.
+            play = new Play("launchTime=4\ntimesShownAd=8\n");
+            Has(play.Show(), "screen: Confirmation");
+            play.Do("press confirmationCard/cancel");
+            Has(play.Show(), "screen: Promo");
         }
 
         [Fact]

@@ -431,18 +431,10 @@ namespace SoliterPack
 		{
 			List<Card> cards = heldCards;
 			CardSpot from = heldFrom;
-			if(target == from)
-			{
-				// The second tap of a double tap lands on the held card's own place.
-				bool doubleTap = Time.time - pickTime < Card.doubleClickTime;
-				ReturnHeldCards();
-				if(doubleTap)
-				{
-					CardDoubleClickHandler(cards[0]);
-				}
-				return;
-			}
-			if(!CanLay(cards, target))
+			// The second tap of a double tap lands on the held card's own place; a later one puts
+			// the cards back.
+			bool doubleTap = target == from && Time.time - pickTime < Card.doubleClickTime;
+			if(!doubleTap && (target == from || !CanLay(cards, target)))
 			{
 				ReturnHeldCards();
 				return;
@@ -453,6 +445,11 @@ namespace SoliterPack
 			}
 			heldCards = new List<Card>();
 			heldFrom = null;
+			if(doubleTap)
+			{
+				CardDoubleClickHandler(cards[0]);
+				return;
+			}
 			MakeMove(cards, from, target);
 		}
 
@@ -614,7 +611,8 @@ namespace SoliterPack
 				ReturnHeldCards();
 			}
 			CardSpot spot = card.cardSpot;
-			if(spot == null || !spot.avaliable || !spot.CanTakeCard(card) || IsPyramid())
+			// A card already on a foundation stays there.
+			if(spot == null || !spot.avaliable || !spot.CanTakeCard(card) || IsPyramid() || (spot.needForWin && spot.winConditionString != string.Empty))
 			{
 				return;
 			}
@@ -736,6 +734,11 @@ namespace SoliterPack
 			switch(buttonId)
 			{
 				case "undo":
+					// A won game keeps its last card.
+					if(GlobalStat.victory)
+					{
+						break;
+					}
 					if(heldCards.Count > 0)
 					{
 						ReturnHeldCards();
@@ -745,6 +748,10 @@ namespace SoliterPack
 					AudioManager.PlaySound("9_cancel_turn");
 					break;
 				case "redo":
+					if(GlobalStat.victory)
+					{
+						break;
+					}
 					if(heldCards.Count > 0)
 					{
 						ReturnHeldCards();
@@ -808,7 +815,8 @@ namespace SoliterPack
 
 		/// <summary>
 		/// A legal move that changes something: no card off a foundation, no whole spot onto an
-		/// empty one, no card between two bases of the same value and colour.
+		/// empty one that is not needed for the win, no card between two bases of the same value
+		/// and colour.
 		/// </summary>
 		private Card FindMove(out CardSpot target)
 		{
@@ -842,7 +850,7 @@ namespace SoliterPack
 							continue;
 						}
 						Card top = spot.PeekTopCard();
-						if(i == 0 && top == null)
+						if(i == 0 && top == null && !spot.needForWin)
 						{
 							continue;
 						}
@@ -875,7 +883,9 @@ namespace SoliterPack
 
 		/// <summary>
 		/// Whether a deck click can still change the table: Spider and TriPeaks while the deck has
-		/// cards, the others while a card of the deck or the waste can be played somewhere.
+		/// cards, the others while a card of the deck or the waste can be played somewhere. A draw
+		/// of three brings to the top of the waste only every third card of the deck and its last,
+		/// in this round and after the waste is turned back.
 		/// </summary>
 		private bool DeckCanBringCard()
 		{
@@ -887,6 +897,28 @@ namespace SoliterPack
 			if(waste)
 			{
 				cards.AddRange(waste.cards);
+			}
+			if(DrawCount() > 1)
+			{
+				List<Card> dealt = new List<Card>(deck.cards);
+				dealt.Reverse();
+				List<Card> again = new List<Card>(waste.cards);
+				again.AddRange(dealt);
+				cards = new List<Card>();
+				if(waste.cards.Count > 0)
+				{
+					cards.Add(waste.PeekTopCard());
+				}
+				foreach(List<Card> round in new List<Card>[] { dealt, again })
+				{
+					for(int i = 0; i < round.Count; i++)
+					{
+						if(i % 3 == 2 || i == round.Count - 1)
+						{
+							cards.Add(round[i]);
+						}
+					}
+				}
 			}
 			foreach(Card card in cards)
 			{

@@ -193,6 +193,7 @@ namespace SoliterPack
             PlayerPrefs.SetInt(SaveKeys.adsPurchased, adsPurchased ? 1 : 0);
             PlayerPrefs.SetString(SaveKeys.adsDisableTime, adDisabledTime.ToString());
             PlayerPrefs.SetInt(SaveKeys.timesShownAd, timesShownAd);
+            PlayerPrefs.SetString(SaveKeys.skin, cardSkin);
             PlayerPrefs.Save();
         }
 
@@ -219,6 +220,7 @@ namespace SoliterPack
             adsPurchased = PlayerPrefs.GetInt(SaveKeys.adsPurchased, 0) == 1;
             adDisabledTime = Utils.StringToTime(PlayerPrefs.GetString(SaveKeys.adsDisableTime, "0"));
             timesShownAd = PlayerPrefs.GetInt(SaveKeys.timesShownAd, 0);
+            cardSkin = PlayerPrefs.GetString(SaveKeys.skin, "default");
         }
 
         public static int GetGamesQuantity(string gameId)

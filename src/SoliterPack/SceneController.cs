@@ -289,6 +289,7 @@ namespace SoliterPack
 							// The new skin is stored first because LoadCardBack and LoadCardFace
 							// read GlobalStat.cardSkin.
 							GlobalStat.cardSkin = GlobalStat.skinToSet;
+							GlobalStat.SaveSettings();
 							
 							// An empty currentGameId means no game scene is loaded, so there are
 							// no cards to re-skin.
@@ -336,6 +337,7 @@ namespace SoliterPack
 							uiController.OpenDrawer();
 							break;									
 					}
+					OpenDuePromo();
 					break;					
 			
 				case "shuffle":
@@ -497,9 +499,17 @@ namespace SoliterPack
 				uiController.OpenState(UIController.State.Games);
 			}
 
-			// A promo due from the launch's interstitial opens over the games list, not over the
-			// login prompt.
-			if(AdController.promoDue && uiController.currentState == UIController.State.Games)
+			// A promo due from the launch's interstitial opens over the games list, or once the
+			// login prompt is closed.
+			if(uiController.currentState == UIController.State.Games)
+			{
+				OpenDuePromo();
+			}
+		}
+
+		private void OpenDuePromo()
+		{
+			if(AdController.promoDue)
 			{
 				AdController.promoDue = false;
 				uiController.OpenState(UIController.State.Promo);
@@ -510,9 +520,9 @@ namespace SoliterPack
 		{			
 			GlobalStat.gameToLoad = gameId;
 			
-			// While a game is in progress, and not on the victory screen, switching games needs a
-			// confirmation because it resets the win streak.
-			if(GlobalStat.currentGameId != string.Empty && uiController.currentState != UIController.State.Victory)
+			// While a game is in progress, and not won, switching games needs a confirmation
+			// because it resets the win streak.
+			if(GlobalStat.currentGameId != string.Empty && !GlobalStat.victory)
 			{		
 				uiController.InitConfirmation("newShuffle");			
 				uiController.OpenState(UIController.State.Confirmation);
@@ -575,7 +585,8 @@ namespace SoliterPack
 					break;
 				case "emptyPress":
 					uiController.CloseDrawer();
-					EventManager.SendPauseEvent(false);
+					// The game stays paused under a screen the drawer opened.
+					EventManager.SendPauseEvent(uiController.currentState != UIController.State.Default);
 					break;
 				case "games":
 					uiController.OpenState(UIController.State.Games);

@@ -145,6 +145,7 @@ namespace SoliterPack{
 			victory.FindChild("content").GetComponent<Text>().text = builder.ToString();
 			victory.FindChild("share/title").GetComponent<Text>().text = LocalizationManager.GetString("buttonShare");
 			victory.FindChild("newGame/title").GetComponent<Text>().text = LocalizationManager.GetString("buttonNewShuffle");
+			victory.FindChild("otherGame/title").GetComponent<Text>().text = LocalizationManager.GetString("buttonOtherGame");
 			AddCardButtonsListeners(victory, "victory");
 			victory.gameObject.SetActive(false);
 			//shuffle init
