@@ -731,14 +731,14 @@ namespace SoliterPack
 		//top bar and confirmations
 		private void UIButtonHandler(string buttonId)
 		{
+			// A won game keeps its last card.
+			if(GlobalStat.victory && (buttonId == "undo" || buttonId == "redo"))
+			{
+				return;
+			}
 			switch(buttonId)
 			{
 				case "undo":
-					// A won game keeps its last card.
-					if(GlobalStat.victory)
-					{
-						break;
-					}
 					if(heldCards.Count > 0)
 					{
 						ReturnHeldCards();
@@ -748,10 +748,6 @@ namespace SoliterPack
 					AudioManager.PlaySound("9_cancel_turn");
 					break;
 				case "redo":
-					if(GlobalStat.victory)
-					{
-						break;
-					}
 					if(heldCards.Count > 0)
 					{
 						ReturnHeldCards();
@@ -893,18 +889,21 @@ namespace SoliterPack
 			{
 				return deck.cards.Count > 0;
 			}
-			List<Card> cards = new List<Card>(deck.cards);
-			if(waste)
+			List<Card> cards = new List<Card>();
+			if(DrawCount() == 1)
 			{
-				cards.AddRange(waste.cards);
+				cards.AddRange(deck.cards);
+				if(waste)
+				{
+					cards.AddRange(waste.cards);
+				}
 			}
-			if(DrawCount() > 1)
+			else
 			{
 				List<Card> dealt = new List<Card>(deck.cards);
 				dealt.Reverse();
 				List<Card> again = new List<Card>(waste.cards);
 				again.AddRange(dealt);
-				cards = new List<Card>();
 				if(waste.cards.Count > 0)
 				{
 					cards.Add(waste.PeekTopCard());
