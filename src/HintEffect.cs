@@ -19,8 +19,6 @@ public class HintEffect : MonoBehaviour {
 		float processTime = 0.5f;
 		float delta = 0f;
 		
-		// startTime is not reset before the second fade-in, so the first frame of that pass can
-		// use a delta left over from the fade-out.
 		for(int i = 0; i < 2; i++)
 		{
 			while(delta < processTime)
@@ -41,6 +39,9 @@ public class HintEffect : MonoBehaviour {
 				yield return null;
 				delta = Time.time - startTime;
 			}
+			
+			startTime = Time.time;
+			delta = 0f;
 		}
 	}
 }

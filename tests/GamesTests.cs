@@ -57,8 +57,10 @@ namespace Tests
             Assert.Contains("Please fill empty table columns", screen);
             Assert.Contains(deck, screen);
             Assert.Equal("", Table.Of(last, "column10"));
+            Assert.Contains("refused: confirmationCard/accept is hidden", last.Do("press confirmationCard/accept"));
             last.Do("press confirmationCard/cancel");
             Assert.Contains("screen: Default", last.Show());
+            Assert.Contains("confirmationCard/accept/title: NEW DRAW", last.Do("press topbar/newshuffle", "show"));
         }
 
         [Fact]

@@ -261,6 +261,12 @@ namespace Tests
             Assert.Equal("CQ HJ S0 H9", Table.Of(play, "column2"));
             play.Do("press topbar/undo", "tap deck", "press topbar/redo");
             Assert.Equal("CQ", Table.Of(play, "column2"));
+            // Nothing undone before all moves are cancelled can be redone after.
+            play.Do("tap HJ", "tap CQ", "press topbar/undo");
+            MoveLogger.CancelAllMoves();
+            play.Do("press topbar/redo");
+            Assert.Equal("CQ", Table.Of(play, "column2"));
+            Assert.Equal("## HJ S0 H9", Table.Of(play, "column1"));
         }
 
         [Fact]
@@ -289,6 +295,10 @@ namespace Tests
             Play play = Play.Deal("klondike_1", 42);
             Assert.Contains("sound: sounds/8_hint", play.Do("press topbar/hint"));
             Assert.Equal("## ## S9(hint)", Table.Of(play, "column3"));
+            // Faded in and out once, the marker fades in again from clear.
+            play.Do("wait 1.1");
+            UnityEngine.SpriteRenderer marker = UnityEngine.GameObject.Find("S9").transform.FindChild("hint(Clone)").GetComponent<UnityEngine.SpriteRenderer>();
+            Assert.True(marker.color.a < 0.5f);
             // A lone ace can still go home.
             play = Play.Deal("klondike_1", 1);
             play.Do("tap HA", "tap HA", "tap H5", "tap S6", "wait 3", "press topbar/hint");

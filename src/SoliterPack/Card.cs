@@ -186,7 +186,7 @@ namespace SoliterPack
 
             if(animate)
             {
-                AudioManager.PlaySound("5_sroll_deck ("+Random.Range(1,2)+")");
+                AudioManager.PlaySound(Random.Range(1,3) == 1 ? "5_sroll_deck (1)" : "6_sroll_deck (2)");
                 float startTime = Time.time;
                 float processTime = 0.2f;
                 float delta = 0.0f;

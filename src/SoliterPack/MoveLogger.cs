@@ -87,10 +87,12 @@ namespace SoliterPack
 		}
 		
 		/// <summary>
-		/// Reverted moves are not pushed to redoMoves, so this history cannot be redone.
+		/// Reverted moves are not pushed to redoMoves, and what was undone before is dropped, so
+		/// nothing can be redone after it.
 		/// </summary>
 		public static void CancelAllMoves()
 		{
+			redoMoves.Clear();
 			while (gameMoves.Count > 0)
 			{
 				CancelGameMove(gameMoves.Pop());

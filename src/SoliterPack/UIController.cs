@@ -230,7 +230,7 @@ namespace SoliterPack{
 			Text accept = confirmation.FindChild("accept/title").GetComponent<Text>();
 			// Re-shown on every call because the spiderAlert case hides it and the same card is
 			// reused for all confirmations.
-			accept.gameObject.SetActive(true);
+			accept.transform.parent.gameObject.SetActive(true);
 			// Keys are built from the id, e.g. "defeat" reads "defeatTitle" and "defeatContent".
 			// Ids not listed in the switch below keep the accept label left by the previous call.
 			title.text = LocalizationManager.GetString(confirmationId + "Title");
@@ -260,7 +260,7 @@ namespace SoliterPack{
 				cancel.text = LocalizationManager.GetString("buttonSkip");
 				break;			
 			case "spiderAlert":
-				accept.gameObject.SetActive(false);
+				accept.transform.parent.gameObject.SetActive(false);
 				cancel.text = LocalizationManager.GetString("buttonAccept");
 				break;
 			}
