@@ -259,7 +259,7 @@ namespace SoliterPack
             int gamesQ = GetGamesQuantity(gameId);
             // Rounded to one decimal place: 2 wins of 3 games gives 66.7. No games played gives 0
             // rather than dividing by zero.
-            return gamesQ > 0 ? (float)System.Math.Round(((float)(winQ) / gamesQ) *100, 1) : 0;
+            return gamesQ > 0 ? (float)System.Math.Round(((float)winQ / gamesQ) *100, 1) : 0;
         }
 
         public static void SetBestTime(string gameId, float time)

@@ -653,8 +653,7 @@ namespace SoliterPack
 					if(Social.localUser.authenticated)
 					{
 						GooglePlayGames.PlayGamesPlatform.Instance.Quests.ShowAllQuestsUI(
-							new System.Action<QuestUiResult, IQuest, IQuestMilestone>
-								((QuestUiResult result, IQuest quest, IQuestMilestone milestone) =>
+								(QuestUiResult result, IQuest quest, IQuestMilestone milestone) =>
 								{									
 								// Resets the rotation debounce when the quest UI reports back, so
 								// orientation changes made under it are not acted on at once.
@@ -673,7 +672,7 @@ namespace SoliterPack
 										ClaimMilestone (milestone);
 										break;
 									}
-								}));
+								});
 
 					}
 					else

@@ -82,7 +82,7 @@ namespace SoliterPack{
 				Button buttonComponent = button.GetComponent<Button>();
 				// buttonComponent is declared inside the loop, so each listener captures its own
 				// button.
-				buttonComponent.GetComponent<Button>().onClick.AddListener(() => DrawerButtonPressed(buttonComponent));
+				buttonComponent.onClick.AddListener(() => DrawerButtonPressed(buttonComponent));
 			}
 
 			//add listeners to buttons on top left (if) present
@@ -177,7 +177,7 @@ namespace SoliterPack{
 				this.ToggleValueChanged(changedValue, "music");
 			});
 			toggle = settings.FindChild("values/autoComplete").GetComponent<Toggle>();
-			toggle.GetComponent<Toggle>().isOn = GlobalStat.autoComplete;
+			toggle.isOn = GlobalStat.autoComplete;
 			toggle.onValueChanged.AddListener(delegate(bool changedValue) {
 				this.ToggleValueChanged(changedValue, "autoComplete");
 			});
@@ -298,7 +298,7 @@ namespace SoliterPack{
 
 		public void SetOrientation(DeviceOrientation orientation){
 			Camera bgCamera = GameObject.Find("backgroundCamera").GetComponent<Camera>();
-			RectTransform buttonsRect = (RectTransform) transform.FindChild("drawer/buttons").GetComponent<RectTransform>();
+			RectTransform buttonsRect = transform.FindChild("drawer/buttons").GetComponent<RectTransform>();
 			int visibleChildren = 0;
 			foreach (Transform child in buttonsRect) {
 				if (child.gameObject.activeSelf){
@@ -326,7 +326,7 @@ namespace SoliterPack{
 				// Reduced to short side over long side so the result does not depend on which side
 				// Screen reports as width. E.g. 480x800 gives 0.6 and an orthographic size of
 				// 6.144.
-				float screenRatio = (float)Screen.height/(float)Screen.width;
+				float screenRatio = (float)Screen.height/Screen.width;
 				if (screenRatio > 1){screenRatio = 1/screenRatio;}
 				bgCamera.orthographicSize = 10.24f*screenRatio;
 				buttonsRect.anchorMin = new Vector2(0, (11 - visibleChildren)*0.04f);
@@ -377,7 +377,7 @@ namespace SoliterPack{
 			toggle = settings.FindChild("values/music").GetComponent<Toggle>();
 			toggle.isOn = GlobalStat.music;
 			toggle = settings.FindChild("values/autoComplete").GetComponent<Toggle>();
-			toggle.GetComponent<Toggle>().isOn = GlobalStat.autoComplete;
+			toggle.isOn = GlobalStat.autoComplete;
 		}
 
 		public void InitVictoryCard(float gameTime, int score, int moves){
@@ -391,7 +391,7 @@ namespace SoliterPack{
 			builder.Append(Utils.GetTimeString (GlobalStat.GetBestTime (GlobalStat.currentGameId))).Append("\n");
 			victory.FindChild("values").GetComponent<Text>().text = builder.ToString();
 			// One decimal place, e.g. 7 wins of 9 games gives 77.8%.
-			float percentage = (float) Math.Round(((float)GlobalStat.winQuantity/(float)GlobalStat.gamesQuantity) * 100f, 1);
+			float percentage = (float) Math.Round(((float)GlobalStat.winQuantity/GlobalStat.gamesQuantity) * 100f, 1);
 			victory.FindChild("winRate").GetComponent<Text>().text = percentage + "%";
 		}
 
@@ -507,7 +507,7 @@ namespace SoliterPack{
 			// Clamped so the lost count never shows below zero if wins exceed games.
 			builder.Append(Mathf.Max(gamesQantity-winQantity,0)).Append("\n");
 			// Shows 0 when no games were played. E.g. 3 wins of 8 gives 37.5.
-			builder.Append(gamesQantity > 0 ? Math.Round((float)winQantity/(float)gamesQantity*100f, 1) : 0);
+			builder.Append(gamesQantity > 0 ? Math.Round((float)winQantity/gamesQantity*100f, 1) : 0);
 			card.transform.FindChild("values").GetComponent<Text>().text = builder.ToString();
 		}
 
