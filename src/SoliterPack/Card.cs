@@ -177,12 +177,11 @@ namespace SoliterPack
  
             animationPlaying = true;
             Vector3 startPosition = transform.position;
-            Vector3 finishPosition = position;
 
             // With above set, z is lowered by 3 so the moving card draws in front of the resting
             // cards during flight.
             Vector3 actualStartPosition = new Vector3(startPosition.x, startPosition.y, startPosition.z - (above? 3 : 0));
-            Vector3 actualFinishPosition = new Vector3(finishPosition.x, finishPosition.y, finishPosition.z - (above? 3 : 0));
+            Vector3 actualFinishPosition = new Vector3(position.x, position.y, position.z - (above? 3 : 0));
 
             if(animate)
             {
@@ -211,7 +210,7 @@ namespace SoliterPack
             }
             // The final position uses the real target z, not the raised one, so the card settles
             // into its pile order. When animate is false the card jumps straight here.
-            transform.position = finishPosition;
+            transform.position = position;
 
             animationPlaying = false;
         }

@@ -203,33 +203,29 @@ namespace SoliterPack
 		}
 		private static void CancelMove(MoveDescriptor move)
 		{
-			bool isAnimated = true;
-			
 			switch (move.type)
 			{
 				case MoveDescriptor.Type.TurnCard:
 					// Turns back only if the face differs from the recorded state.
 					if(!(move.card.faceUp.Equals(move.cardFaceUpBefore)))
-					move.card.Turn(isAnimated, AnimationDescriptor.AnimationTag.Simultaneous);
+					move.card.Turn(true, AnimationDescriptor.AnimationTag.Simultaneous);
 					break;
 				case MoveDescriptor.Type.MoveCard:
-					move.targetPack.DealCard(move.card, move.basePack, isAnimated, AnimationDescriptor.AnimationTag.Simultaneous);
+					move.targetPack.DealCard(move.card, move.basePack, true, AnimationDescriptor.AnimationTag.Simultaneous);
 					break;
 			}
 		}
 		private static void RedoMove(MoveDescriptor move)
 		{
-			bool isAnimated = true;
-			
 			switch(move.type)
 			{
 				case MoveDescriptor.Type.TurnCard:
 					// Turns only if the card is back in its recorded before state.
 					if(move.card.faceUp.Equals(move.cardFaceUpBefore))
-					move.card.Turn(isAnimated, AnimationDescriptor.AnimationTag.Simultaneous);
+					move.card.Turn(true, AnimationDescriptor.AnimationTag.Simultaneous);
 					break;
 				case MoveDescriptor.Type.MoveCard:
-					move.basePack.DealCard(move.card, move.targetPack, isAnimated, AnimationDescriptor.AnimationTag.Simultaneous);
+					move.basePack.DealCard(move.card, move.targetPack, true, AnimationDescriptor.AnimationTag.Simultaneous);
 					break;
 			}
 			
