@@ -6,7 +6,7 @@ namespace SoliterPack
     public class GameInitializer : MonoBehaviour
     {
         private void Awake() {
-            // Settings load in Awake so that launchTime, sound and ad flags are read before any
+            // Settings load in Awake so that launchCount, sound and ad flags are read before any
             // Start, including the launch count and ad calls in GameInitializer.Start.
             GlobalStat.LoadSettings();
         }
@@ -40,9 +40,9 @@ namespace SoliterPack
             // Achievements are registered before init is called.
             GameCenterManager.init();
 
-            // Counting launches here feeds adsEnabled, which stays false until launchTime exceeds
+            // Counting launches here feeds adsEnabled, which stays false until launchCount exceeds
             // 3, so the first launches show no ads.
-            GlobalStat.launchTime++;
+            GlobalStat.launchCount++;
             GlobalStat.SaveSettings();
             SA_Singleton<UM_NotificationController>.instance.CancelAllLocalNotifications();
             // Delays are in seconds: 172800 is two days, 604800 one week, 1209600 two weeks,

@@ -63,7 +63,7 @@ namespace SoliterPack
         public static bool sound = true;
         public static bool music = true;
         public static bool autoComplete = true;
-        public static int launchTime = 0;
+        public static int launchCount = 0;
 
         public static double adDisabledTime = 0;
         public static bool adsPurchased = false;
@@ -111,7 +111,7 @@ namespace SoliterPack
             {
                 // Ads show only when none were bought, no timed disable is active (zero means
                 // none) and the app has been launched more than three times.
-                return !adsPurchased && adDisabledTime == 0 && launchTime > 3;
+                return !adsPurchased && adDisabledTime == 0 && launchCount > 3;
             }
         }
 
@@ -186,7 +186,7 @@ namespace SoliterPack
             PlayerPrefs.SetInt(SaveKeys.sound, sound ? 1 : 0);
             PlayerPrefs.SetInt(SaveKeys.music, music ? 1 : 0);
             PlayerPrefs.SetInt(SaveKeys.autoComplete, autoComplete ? 1 : 0);
-            PlayerPrefs.SetInt(SaveKeys.launchTime, launchTime);
+            PlayerPrefs.SetInt(SaveKeys.launchTime, launchCount);
             // Doubles are stored as strings because PlayerPrefs has no double type; LoadSettings
             // reads them back through Utils.StringToTime.
             PlayerPrefs.SetString(SaveKeys.loginTime, loginTime.ToString());
@@ -214,7 +214,7 @@ namespace SoliterPack
             // Defaults: sound, music and auto-complete start on, ads start not purchased.
             sound = PlayerPrefs.GetInt(SaveKeys.sound, 1) == 1;
             music = PlayerPrefs.GetInt(SaveKeys.music, 1) == 1;
-            launchTime= PlayerPrefs.GetInt(SaveKeys.launchTime, 0);
+            launchCount= PlayerPrefs.GetInt(SaveKeys.launchTime, 0);
             autoComplete = PlayerPrefs.GetInt(SaveKeys.autoComplete, 1) == 1;
             loginTime = Utils.StringToTime(PlayerPrefs.GetString(SaveKeys.loginTime, "0"));
             adsPurchased = PlayerPrefs.GetInt(SaveKeys.adsPurchased, 0) == 1;
