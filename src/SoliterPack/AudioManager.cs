@@ -28,13 +28,13 @@ namespace SoliterPack
 				"9_cancel_turn", "10_victory", "11_loss", "12_alert", "13_open_card"
 			};
 
-			foreach(string t in soundLibrary)
+			foreach(string soundId in soundLibrary)
 			{
-				clip = Resources.Load<AudioClip>("sounds/" + t);
+				clip = Resources.Load<AudioClip>("sounds/" + soundId);
 
 				// Clips that fail to load are skipped, so PlaySound silently ignores their ids.
 				if(clip)
-					sounds.Add(t, clip);
+					sounds.Add(soundId, clip);
 			}
 		}
 

@@ -86,8 +86,8 @@ namespace SoliterPack
                                 // While the top card of the same spot is still moving, taps on any
                                 // card of that spot are ignored. This assumes the spot is not
                                 // empty, which holds because this card is in it.
-                                Card opponentCard = cardSpot.PeekTopCard();
-                                if(opponentCard.animationPlaying)
+                                Card topCard = cardSpot.PeekTopCard();
+                                if(topCard.animationPlaying)
                                 {
                                     return;
                                 }

@@ -143,9 +143,9 @@ namespace SoliterPack
                 return false;
             }
 
-            Card opponentCard = PeekTopCard();
+            Card topCard = PeekTopCard();
 
-            if(opponentCard == null)
+            if(topCard == null)
             {
                 // An empty spot with no firstCardString accepts any card.
                 if(firstCard == null)
@@ -174,15 +174,15 @@ namespace SoliterPack
             else
             {   
                 // Nothing can be laid on a face-down card.
-                if(!opponentCard.faceUp)
+                if(!topCard.faceUp)
                 {
                     return false;
                 }
                 
                 // The top card is the base and the new card the next one, so SucValue means the
                 // new card ranks one above.
-                CardUtils.SuitComparison suitComperison = CardUtils.CompareSuits(opponentCard.descriptor, card.descriptor);
-                CardUtils.ValueComparison valueComperison = CardUtils.CompareValues(opponentCard.descriptor, card.descriptor);
+                CardUtils.SuitComparison suitComperison = CardUtils.CompareSuits(topCard.descriptor, card.descriptor);
+                CardUtils.ValueComparison valueComperison = CardUtils.CompareValues(topCard.descriptor, card.descriptor);
                 switch(cardCondition)
                 {
                     

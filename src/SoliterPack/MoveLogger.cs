@@ -167,12 +167,12 @@ namespace SoliterPack
 		}
 				private static GameMove RedoGameMove(GameMove gameMove)
 		{
-			GameMove canceledMove = new GameMove();
+			GameMove redoneMove = new GameMove();
 			
 			while (gameMove.moves.Count > 0)
 			{
 				MoveDescriptor m = gameMove.moves.Pop();
-				canceledMove.AddMove(m);
+				redoneMove.AddMove(m);
 				if (m.type == MoveDescriptor.Type.StartPack)
 				{
 					// Descriptors come oldest first here, so a queue redoes the pack in its
@@ -180,14 +180,14 @@ namespace SoliterPack
 					Queue<MoveDescriptor> animatedCards = new Queue<MoveDescriptor>();
 					
 					m = gameMove.moves.Pop();
-					canceledMove.AddMove(m);
+					redoneMove.AddMove(m);
 					while (m.type != MoveDescriptor.Type.EndPack)
 					{
 						animatedCards.Enqueue(m);
 						m = gameMove.moves.Pop();
-						canceledMove.AddMove(m);
+						redoneMove.AddMove(m);
 					}
-					canceledMove.AddMove(m);
+					redoneMove.AddMove(m);
 					while(animatedCards.Count > 0)
 					{
 						RedoMove(animatedCards.Dequeue());
@@ -199,7 +199,7 @@ namespace SoliterPack
 				}
 			}
 			
-			return canceledMove;
+			return redoneMove;
 		}
 		private static void CancelMove(MoveDescriptor move)
 		{

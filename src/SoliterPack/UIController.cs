@@ -417,11 +417,11 @@ namespace SoliterPack{
 		void InitGameCards(){
 			GameObject sample = Resources.Load<GameObject>(@"prefabs/ui/gameCard");
 			foreach (GlobalStat.GameDescriptor game in GlobalStat.games) {
-				InitGameCards(sample, game);
+				InitGameCard(sample, game);
 			}
 		}
 
-		void InitGameCards(GameObject sample, GlobalStat.GameDescriptor descriptor) {
+		void InitGameCard(GameObject sample, GlobalStat.GameDescriptor descriptor) {
 			GameObject icon = Instantiate(sample) as GameObject;
 			icon.GetComponent<RectTransform>().SetParent(games.FindChild("cards"), false);
 			// The card name is the game id that UpdateGameCard later reads.
